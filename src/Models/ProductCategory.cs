@@ -1,0 +1,8 @@
+namespace GalaxyBackEnd.Models
+{
+    public class ProductCategory
+    {
+        public int CategoryId { get; set; }
+        public string CategoryName { get; set; }
+    }
+}
