@@ -1,16 +1,20 @@
 // Tests of the Edit Product screen, run by `./run.sh test` against the program it started on 127.0.0.1:8080.
-const { test } = require('node:test');
+const { test, after } = require('node:test');
 const assert = require('node:assert');
 const { execFileSync } = require('node:child_process');
 
 const base = 'http://127.0.0.1:8080';
 const sql = (query) => execFileSync('mysql', ['-N', '-B', 'galaxy', '-e', query]).toString().trim();
 
+const made = [];
+after(() => made.length && sql(`DELETE FROM Product WHERE ProductId IN (${made})`));
+
 function makeProduct() {
     const id = sql(`INSERT INTO Product (CategoryId, Priority, Name, Price, StarRating, ImageUrl)
         VALUES (3, 2, 'Test Kettle', 12.50, 3, '/Content/sample.svg'); SELECT LAST_INSERT_ID();`);
     const imageId = sql(`INSERT INTO ProductImage (ProductId, ImageURL) VALUES (${id}, '/Content/sample.svg?${id}');
         SELECT LAST_INSERT_ID();`);
+    made.push(id);
     return { id, imageId };
 }
 
