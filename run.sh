@@ -23,15 +23,16 @@ mysql -e "CREATE DATABASE IF NOT EXISTS galaxy;
 mysql galaxy < db/galaxy.sql
 
 mkdir -p run/tmp
-fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
-fastcgi=$!
-nginx -p "$root/run/" -c "$root/conf/nginx.conf" -e "$root/run/error.log"
+nginx=(nginx -p "$root/run/" -c "$root/conf/nginx.conf" -e "$root/run/error.log")
 stop() {
-    nginx -p "$root/run/" -c "$root/conf/nginx.conf" -e "$root/run/error.log" -s stop || true
-    kill "$fastcgi" 2>/dev/null || true
+    "${nginx[@]}" -s stop 2>/dev/null || true
+    kill "${fastcgi:-}" 2>/dev/null || true
     if [ -n "${started_db:-}" ]; then service mariadb stop; fi
 }
 trap stop EXIT
+fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
+fastcgi=$!
+"${nginx[@]}"
 
 for _ in $(seq 60); do
     curl -sf -o /dev/null http://127.0.0.1:8080/Products/Index && break
