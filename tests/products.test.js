@@ -79,14 +79,20 @@ test('refuses an invalid edit, HTML outside the editors, and a post without the 
     assert.match(invalid.html, /<option selected="selected" value="1">Electronics<\/option>/);
     assert.equal((await postEdit(id, { Name: '<b>Kettle</b>' })).status, 500);
     assert.equal((await postEdit(id, { __RequestVerificationToken: undefined })).status, 500);
+    const notImage = await postEdit(id, {}, [['MultipleImageUrl', 'price list', 'price-list.html']]);
+    assert.match(notImage.html, /Only image files \(.jpg, .jpeg, .png, .gif, .bmp, .webp\) can be uploaded\./);
+    assert.equal(sql(`SELECT COUNT(*) FROM ProductImage WHERE ProductId = ${id}`), '1');
     assert.equal(sql(`SELECT Name FROM Product WHERE ProductId = ${id}`), 'Test Kettle');
 });
 
 test('deletes a gallery image', async () => {
     const { id, imageId } = makeProduct();
-    const remove = async (ProductImageID) => (await fetch(`${base}/Products/DeleteProductImage`, {
-        method: 'POST', headers: { 'Content-Type': 'application/json; charset=utf-8' }, body: JSON.stringify({ ProductImageID }) })).text();
-    assert.equal(await remove(Number(imageId)), 'true');
+    const page = await openEdit(id);
+    const remove = (ProductImageID, token = page.token) => fetch(`${base}/Products/DeleteProductImage`, {
+        method: 'POST', headers: { Cookie: page.cookie }, body: new URLSearchParams({ ProductImageID, __RequestVerificationToken: token }) });
+    assert.equal((await remove(imageId, '')).status, 500);
+    assert.equal(sql(`SELECT COUNT(*) FROM ProductImage WHERE ImageId = ${imageId}`), '1');
+    assert.equal(await (await remove(imageId)).text(), 'true');
     assert.doesNotMatch((await openEdit(id)).html, new RegExp(`DeleteProductImages\\('${imageId}'\\)`));
-    assert.equal(await remove(987654), 'false');
+    assert.equal(await (await remove(987654)).text(), 'false');
 });

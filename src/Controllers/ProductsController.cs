@@ -13,6 +13,8 @@ namespace GalaxyBackEnd.Controllers
 {
     public class ProductsController : Controller
     {
+        private static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" };
+
         // GET: Products
         public ActionResult Index()
         {
@@ -47,6 +49,11 @@ namespace GalaxyBackEnd.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult Edit(Product product, HttpPostedFileBase ProductCoverImage, IEnumerable<HttpPostedFileBase> MultipleImageUrl)
         {
+            if (new[] { ProductCoverImage }.Concat(MultipleImageUrl ?? Enumerable.Empty<HttpPostedFileBase>())
+                .Any(file => file != null && file.ContentLength > 0 && !ImageExtensions.Contains(Path.GetExtension(file.FileName).ToLowerInvariant())))
+            {
+                ModelState.AddModelError("", "Only image files (" + string.Join(", ", ImageExtensions) + ") can be uploaded.");
+            }
             if (ModelState.IsValid)
             {
                 if (ProductCoverImage != null && ProductCoverImage.ContentLength > 0)
@@ -78,6 +85,7 @@ namespace GalaxyBackEnd.Controllers
 
         // POST: Products/DeleteProductImage
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteProductImage(int ProductImageID)
         {
             using (var db = UserHandling.GetConnection())
